@@ -51,6 +51,9 @@ public class Flower : MonoBehaviour
     {
         Debug.Log("step " + step.ToString());
         flowerAnim.SetInteger("CurrentStep", step);
+
+        if (growth.IsFullyGrown)
+            OnFlowerFullyGrown?.Invoke();
     }
 
     /// <summary>

@@ -19,9 +19,9 @@ public class InteractionSoundManager : MonoBehaviour
     {
         _audioSource = GetComponent<AudioSource>();
 
-        // Planting plays the harvest clips and plucking plays the interaction clips.
-        Flower.OnFlowerPlanted += PlayHarvestSound;
-        Flower.OnFlowerPlucked += PlayInteractionSound;
+        // Planting plays the interaction clips and plucking, the harvest, plays the harvest clips.
+        Flower.OnFlowerPlanted += PlayInteractionSound;
+        Flower.OnFlowerPlucked += PlayHarvestSound;
         Flower.OnFlowerFullyGrown += PlayFullyGrownSound;
     }
 

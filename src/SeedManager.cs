@@ -41,8 +41,6 @@ public class SeedManager : MonoBehaviour
         if (newSeedAwardIcon != null && newSeedAwardIcon.gameObject.activeSelf)
         {
             awardTimer += Time.deltaTime;
-            // awardTimer is never reset here, so after the first expiry the icon hides on the next
-            // frame it is shown.
             if (awardTimer > awardDuration)
             {
                 newSeedAwardIcon.gameObject.SetActive(false);
@@ -58,6 +56,12 @@ public class SeedManager : MonoBehaviour
         {
             var btn = Instantiate(seedButtonPrefab, seedButtonParent);
             btn.Initialize(flowerList[currentIndex].gameObject);
+
+            if (newSeedAwardIcon != null)
+            {
+                newSeedAwardIcon.gameObject.SetActive(true);
+                awardTimer = 0;
+            }
         }        
     }
 }
