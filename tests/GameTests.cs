@@ -68,7 +68,7 @@ public class GameTests
         Play("seed 0 -1.4 5.3", "wait 0.5");
         Flower planted = FlowerIn(3);
         Assert.True(planted && planted.growth.IsCurrentlyGrowing);
-        foreach (var drop in new Vector2[] { new(-1.4f, 5.3f), new(0, 7) })
+        foreach (var drop in new Vector2[] { new(-1.4f, 5.3f), new(-8, 0) })
         {
             game.Drag(Game.Bar, drop, game.PressSeed(0), release: false);
             Assert.True(game.deletionWarning.activeSelf);
@@ -171,10 +171,12 @@ public class GameTests
     [Fact]
     public void Planting_plucking_and_full_growth_play_clips_of_their_own_lists()
     {
-        string[] first = Sounds("seed 0 -1.4 5.3", "wait 0.5"), second = Sounds("seed 0 0 -5.5", "wait 0.5");
-        Assert.Equal(new[] { "pickup", "interaction" }, first.Select(List));
-        Assert.Equal(new[] { "pickup", "interaction" }, second.Select(List));
-        Assert.NotEqual(first[1], second[1]);
+        string[] planting = Sounds("seed 0 -1.4 5.3", "seed 0 0 -5.5", "seed 0 -5.5 -1", "seed 0 4 -4", "wait 0.5");
+        Assert.Equal(4, planting.Count(s => s == "pickup"));
+        string[] interaction = planting.Where(s => s != "pickup").ToArray();
+        Assert.Equal(new[] { "interaction", "interaction", "interaction", "interaction" }, interaction.Select(List));
+        Assert.NotEqual(interaction[0], interaction[1]);
+        Assert.NotEqual(interaction[2], interaction[3]);
         Assert.Equal(new[] { "fully grown" }, Sounds(GrowYellow).Where(s => s != "music").Select(List));
         Assert.Equal(new[] { "harvest" }, Sounds("click -1.7 6.3").Select(List));
     }
