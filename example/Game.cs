@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -129,7 +130,7 @@ public class Game
         return go;
     }
 
-    private static System.Collections.Generic.List<AudioClip> Clips(params string[] names) => names.Select(n => new AudioClip { name = n, length = 1 }).ToList();
+    private static List<AudioClip> Clips(params string[] names) => names.Select(n => new AudioClip { name = n, length = 1 }).ToList();
 
     private static Flower FlowerPrefab(int id, Color color, GameSettings settings, params GrowthEnvironment[] plan)
     {

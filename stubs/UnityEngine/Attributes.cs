@@ -11,9 +11,9 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
-        public RequireComponent(Type requiredComponent) => this.requiredComponent = requiredComponent;
-
-        public Type requiredComponent;
+        public RequireComponent(Type requiredComponent)
+        {
+        }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -28,10 +28,6 @@ namespace UnityEngine
     {
         public RangeAttribute(float min, float max)
         {
-            this.min = min;
-            this.max = max;
         }
-
-        public readonly float min, max;
     }
 }
