@@ -47,7 +47,7 @@ namespace UnityEngine
             }
             for (Time.deltaTime = FixedDeltaTime; fixedTime + FixedDeltaTime <= Time.time; fixedTime += FixedDeltaTime)
             {
-                foreach (var b in Behaviours().Where(b => b.started))
+                foreach (var b in behaviours.Where(b => Alive(b) && b.started))
                     Call(b, "FixedUpdate");
                 foreach (var body in Live().SelectMany(go => go.components.OfType<Rigidbody>()))
                     body.position += body.velocity * FixedDeltaTime;
