@@ -22,7 +22,7 @@ public class Game
 
     private static readonly Color Yellow = new(1, 0.92f, 0.016f), Blue = new(0, 0, 1), Red = new(1, 0, 0);
 
-    public readonly GameObject planet, deletionWarning, awardIcon;
+    public readonly GameObject planet, deletionWarning, awardIcon, sounds;
     public readonly Transform seedButtons, journalEntries;
     public readonly AudioSource music;
     public readonly GameObject[] clouds;
@@ -94,7 +94,7 @@ public class Game
         journal.uiJournalElementPrefab = element;
         journal.journalParent = journalEntries = Make("journal entries", journal.transform).transform;
 
-        var sounds = Make("sounds");
+        sounds = Make("sounds");
         sounds.AddComponent<AudioSource>();
         Set(sounds.AddComponent<InteractionSoundManager>(), ("_interactionSounds", Clips("interaction 1", "interaction 2")),
             ("_fullyGrownPlantSound", Clips("fully grown 1", "fully grown 2")), ("_harvestSounds", Clips("harvest 1", "harvest 2")));

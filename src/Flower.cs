@@ -100,8 +100,7 @@ public class Flower : MonoBehaviour
 
         harvestParticles.Play();
 
-        // Reports the history once here; KillPlant calls this method and then reports again, so a
-        // dead plant fires OnFlowerEndOfLife twice.
+        // Reports the history once here; KillPlant calls this method, so a dead plant reports too.
         OnFlowerEndOfLife.Invoke(this, growth.GetGrowthHistory());
 
         // The delay lets the harvest animation and particles play before the object is removed.
@@ -162,8 +161,6 @@ public class Flower : MonoBehaviour
     {
         flowerAnim.SetTrigger(deathHash);
         Harvest();
-
-        OnFlowerEndOfLife.Invoke(this, growth.GetGrowthHistory());
     }
 
     public void UpdateAngularVelocity(float angVel)

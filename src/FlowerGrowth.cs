@@ -21,10 +21,7 @@ public class FlowerGrowth : MonoBehaviour
     /// </summary>
     public bool IsCurrentlyGrowing => _growthPlan[Mathf.Min(_currentGrowthStage, _growthPlan.Count - 1)] == _currentGrowthEnvironment && _isAlive && !IsFullyGrown;
 
-    /// <summary>
-    /// Fixed at three entries, so a plan longer than three stages overflows at EnterNextStage.
-    /// </summary>
-    private GrowthEnvironment[] growthHistory = new GrowthEnvironment[3];
+    private List<GrowthEnvironment> growthHistory = new();
 
     private int _currentGrowthStage;
     private float _dayTimer;
@@ -113,7 +110,7 @@ public class FlowerGrowth : MonoBehaviour
          
         if (nextStage != _currentGrowthStage)      
         {
-            growthHistory[_currentGrowthStage] = _currentGrowthEnvironment;
+            growthHistory.Add(_currentGrowthEnvironment);
             _currentGrowthStage = nextStage;
             OnPlantStepChanged?.Invoke(_currentGrowthStage);
             // Both timers reset so time already spent in the other phase does not carry over.

@@ -18,6 +18,11 @@ public class FlowerJournal : MonoBehaviour
         Flower.OnFlowerEndOfLife += OnFlowerEndOfLife;
     }
 
+    private void OnDestroy()
+    {
+        Flower.OnFlowerEndOfLife -= OnFlowerEndOfLife;
+    }
+
     /// <summary>
     /// One entry per flower ID; a later report replaces it only when it reveals more stages.
     /// </summary>

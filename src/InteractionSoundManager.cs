@@ -25,6 +25,13 @@ public class InteractionSoundManager : MonoBehaviour
         Flower.OnFlowerFullyGrown += PlayFullyGrownSound;
     }
 
+    private void OnDestroy()
+    {
+        Flower.OnFlowerPlanted -= PlayInteractionSound;
+        Flower.OnFlowerPlucked -= PlayHarvestSound;
+        Flower.OnFlowerFullyGrown -= PlayFullyGrownSound;
+    }
+
     /// <summary>
     /// Shuffle-bag playback: each clip plays once before any repeats, because played clips move to
     /// the used list and return only when the pool is empty.

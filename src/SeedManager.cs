@@ -28,6 +28,11 @@ public class SeedManager : MonoBehaviour
         btn.Initialize(flowerList[currentIndex].gameObject);
     }
 
+    private void OnDestroy()
+    {
+        FlowerJournal.OnFlowerFullyEvolved -= OnFlowerFullyEvolved;
+    }
+
     private void OnFlowerFullyEvolved(int id)
     {
         // Each id awards a seed only once, however often it evolves again.

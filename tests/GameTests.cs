@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -102,6 +103,12 @@ public class GameTests
         Play("wait 10.5", "wait 1.5");
         Assert.False(flower);
         Assert.False(game.Slots[3].HasFlower());
+        // A plan of four stages grows through all four.
+        Play("seed 0 -1.4 5.3");
+        Game.Field<List<GrowthEnvironment>>(FlowerIn(3).growth, "_growthPlan").Add(GrowthEnvironment.DAY);
+        Play(GrowYellow);
+        Play("wait 10");
+        Assert.True(FlowerIn(3).growth.IsFullyGrown);
     }
 
     [Fact]
@@ -179,6 +186,9 @@ public class GameTests
         Assert.NotEqual(interaction[2], interaction[3]);
         Assert.Equal(new[] { "fully grown" }, Sounds(GrowYellow).Where(s => s != "music").Select(List));
         Assert.Equal(new[] { "harvest" }, Sounds("click -1.7 6.3").Select(List));
+        // Once the manager is destroyed, its clips play no more.
+        UnityEngine.Object.Destroy(game.sounds);
+        Assert.DoesNotContain("interaction", Sounds("seed 0 5.3 1.4", "wait 0.5").Select(List));
     }
 
     [Fact]

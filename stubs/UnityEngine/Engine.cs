@@ -11,7 +11,8 @@ namespace UnityEngine
     /// <summary>
     /// Stand-in's own: the host builds a scene, then steps its frames. Scripts get Awake, Start before
     /// their first Update, FixedUpdate each fixed step, Update each frame and their coroutines, while
-    /// active in the hierarchy and not part of a prefab.
+    /// active in the hierarchy and not part of a prefab, and OnDestroy when their game object is
+    /// destroyed after they awoke.
     /// </summary>
     public static class Engine
     {
@@ -107,6 +108,8 @@ namespace UnityEngine
             {
                 foreach (var child in go.transform.children.ToArray())
                     Remove(child.gameObject);
+                foreach (var b in go.components.OfType<MonoBehaviour>().Where(b => b.awoken && b))
+                    Call(b, "OnDestroy");
                 foreach (var component in go.components)
                     component.destroyed = true;
                 go.transform.SetParent(null);
