@@ -82,12 +82,12 @@ public class FlowerGrowth : MonoBehaviour
             return;
 
         if (_currentGrowthEnvironment == GrowthEnvironment.DAY)
-            UpdateGrowhTimer(ref _dayTimer);
+            UpdateGrowthTimer(ref _dayTimer);
         else
-            UpdateGrowhTimer(ref _nightTimer);
+            UpdateGrowthTimer(ref _nightTimer);
     }
 
-    private void UpdateGrowhTimer(ref float timer)
+    private void UpdateGrowthTimer(ref float timer)
     {
         // Clamping makes the equality check exact at the end of a time unit.
         timer = Mathf.Min(timer + Time.deltaTime, _gameSettings.timeUnitDuration);
@@ -130,13 +130,13 @@ public class FlowerGrowth : MonoBehaviour
     /// </summary>
     public List<GrowthEnvironment> GetGrowthHistory()
     {
-        List<GrowthEnvironment> histry = new();
+        List<GrowthEnvironment> history = new();
         for (int i = 0; i < _growthPlan.Count; i++)
         {
-            histry.Add(i < _currentGrowthStage ? _growthPlan[i] : GrowthEnvironment.UNKNOWN);
+            history.Add(i < _currentGrowthStage ? _growthPlan[i] : GrowthEnvironment.UNKNOWN);
         }
 
-        return histry;
+        return history;
     }
 
     public bool IsFullyGrown
