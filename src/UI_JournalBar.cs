@@ -13,9 +13,9 @@ public class UI_JournalBar : MonoBehaviour
     {
         for (int i = 0; i < growthHistory.Count; i++)
         {
-            var go = Instantiate(barElementPrefab, barElementParent).GetComponent<UI_JournalBarElement>();
-            go.SetIndicatorState(growthHistory[i]);
-            barElements.Add(go);
+            var barElement = Instantiate(barElementPrefab, barElementParent).GetComponent<UI_JournalBarElement>();
+            barElement.SetIndicatorState(growthHistory[i]);
+            barElements.Add(barElement);
         }
     }
 
@@ -35,8 +35,8 @@ public class UI_JournalBar : MonoBehaviour
         {
             if (i >= barElements.Count)
             {
-                var go = Instantiate(barElementPrefab, barElementParent).GetComponent<UI_JournalBarElement>();
-                barElements.Add(go);
+                var barElement = Instantiate(barElementPrefab, barElementParent).GetComponent<UI_JournalBarElement>();
+                barElements.Add(barElement);
             }
             barElements[i].SetIndicatorState(growthHistory[i]);
         }
