@@ -38,7 +38,7 @@ public class CameraController : MonoBehaviour
     private void PlanetMoved(float speed)
     {
         // Speeds within ±0.05 count as resting, so small drift does not zoom out.
-        bool zoomState = speed > 0.05f || speed < -0.05 ? true : false;
+        bool zoomState = speed > 0.05f || speed < -0.05;
 
         // The timer runs forward while moving and back while resting, clamped to [0,
         // _timerDuration]; the zoom eases in and out along the curve instead of snapping.
